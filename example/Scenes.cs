@@ -70,6 +70,7 @@ public static class Scenes
         {
             car.AddComponent<RCC_CarControllerV3>();
             car.AddComponent<Rigidbody>();
+            car.AddComponent<PoliceCarHits>().PlayMode = play;
         }
         play.RoadBlocks = Many("RoadBlocks", 2, false, "Road Block");
         play.TrafficCars = Many("TrafficCars", 3, false, "Traffic Car");

@@ -280,6 +280,9 @@ public class MainMenuee : MonoBehaviour {
 
     public void InAppFunc()
     {
+        SoundMusicAudioSours[0].PlayOneShot(Sound);
+
+        InAppPanel.SetActive(true);
     }
     public void ChangeControls(int index)
     {
@@ -472,6 +475,10 @@ public class MainMenuee : MonoBehaviour {
     }
     public void InAppNotEnoughCoinsFunc()
     {
+        SoundMusicAudioSours[0].PlayOneShot(Sound);
+
+        NotEnoughCoinsPanel.SetActive(false);
+        InAppPanel.SetActive(true);
     }
 
     public void InAppBuyingFunc(string index)

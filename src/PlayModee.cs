@@ -540,7 +540,6 @@ public class PlayModee : MonoBehaviour
     }
     public void FreeCoinsFunc()
     {
-        NetworkErrorPanel.SetActive(true);
         // The 50 coins are granted and saved before the ad is shown.
         if (Advertisement.IsReady())
         {
