@@ -396,7 +396,7 @@ public class PlayModee : MonoBehaviour
         UpdateLevelTimer(TotalTimeInitial);
         MissionCompletePanel.SetActive(true);
 
-        int var = PlayerPrefs.GetInt("CompleteMissionsCounter");
+        int var = PlayerPrefs.GetInt("CompleteMissionsCounter", 1);
         // Progress advances only when the highest unlocked level is cleared: counter 3 with level
         // 3 becomes 4, while replaying level 1 leaves it at 3.
         if (MainMenuee.LevelNo == var)

@@ -156,6 +156,7 @@ public class LevelTests : GameTest
     }
 
     [Theory]
+    [InlineData(null, 1, 2)]
     [InlineData(3, 3, 4)]
     [InlineData(3, 1, 3)]
     public void ProgressAdvancesOnlyWhenTheHighestUnlockedLevelIsCleared(int? counter, int level, int after)
