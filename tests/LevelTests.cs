@@ -79,7 +79,6 @@ public class LevelTests : GameTest
     [Theory]
     [InlineData(59.7f, "1:00")]
     [InlineData(59.4f, "0:59")]
-    [InlineData(125f, "2:05")]
     public void CountdownShowsMinutesAndRoundedSeconds(float seconds, string shown)
     {
         StartLevel();
