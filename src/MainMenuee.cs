@@ -460,11 +460,11 @@ public class MainMenuee : MonoBehaviour {
         TakeDownsFunc(PlayerPrefs.GetInt("TakeDownsCounter", 0));
 
         //Sounds
-        SoundSlider.value = PlayerPrefs.GetFloat("Sound");
-        SoundMusicAudioSours[0].volume = PlayerPrefs.GetFloat("Sound");
+        SoundSlider.value = PlayerPrefs.GetFloat("Sound", 1);
+        SoundMusicAudioSours[0].volume = PlayerPrefs.GetFloat("Sound", 1);
 
-        MusicSlider.value = PlayerPrefs.GetFloat("Music");
-        SoundMusicAudioSours[1].volume = PlayerPrefs.GetFloat("Music");
+        MusicSlider.value = PlayerPrefs.GetFloat("Music", 1);
+        SoundMusicAudioSours[1].volume = PlayerPrefs.GetFloat("Music", 1);
     }
 
     public void SelectCarFunc()

@@ -31,7 +31,7 @@ public class PlayModee : MonoBehaviour
 
 
     private Renderer RedLight, WhiteLight, BlueLight;
-    private bool Lightbool = true;
+    private bool Lightbool = true, WhiteLightbool = true, BlueLightbool = true;
     public GameObject NetworkErrorPanel;
 
     public GameObject[] PlayerCarPositions, AllLevels;
@@ -101,7 +101,7 @@ public class PlayModee : MonoBehaviour
              }
             if (OpponentHealthSlider.GetComponent<Slider>().value <= 0)
             {
-                if (!MissionCompletePanel.activeSelf)
+                if (!MissionCompletePanel.activeSelf && !IsInvoking("MissionCompleteFunc"))
                 {
                         PlayerPlayTimeFunc(PlayerPlayTime);
                         // Invoke delays use scaled time, so completion comes one game second after
@@ -377,12 +377,12 @@ public class PlayModee : MonoBehaviour
         SoundMusicAudioSours[1] = GameObject.FindGameObjectWithTag("Player").GetComponent<AudioSource>();
 
 
-        SoundSlider.value = PlayerPrefs.GetFloat("Sound");
-        SoundMusicAudioSours[0].volume = PlayerPrefs.GetFloat("Sound");
+        SoundSlider.value = PlayerPrefs.GetFloat("Sound", 1);
+        SoundMusicAudioSours[0].volume = PlayerPrefs.GetFloat("Sound", 1);
 
 
-        MusicSlider.value = PlayerPrefs.GetFloat("Music");
-        SoundMusicAudioSours[1].volume = PlayerPrefs.GetFloat("Music");
+        MusicSlider.value = PlayerPrefs.GetFloat("Music", 1);
+        SoundMusicAudioSours[1].volume = PlayerPrefs.GetFloat("Music", 1);
 
 
     }
@@ -492,8 +492,8 @@ public class PlayModee : MonoBehaviour
     }
     public void PoliceWhiteLights()
     {
-        Lightbool = !Lightbool;
-        if (Lightbool == true)
+        WhiteLightbool = !WhiteLightbool;
+        if (WhiteLightbool == true)
         {
             Color myWhiteColor = Color.white;
             myWhiteColor.r = 1;
@@ -502,7 +502,7 @@ public class PlayModee : MonoBehaviour
 
             WhiteLight.material.SetColor("_EmissionColor", myWhiteColor);
         }
-        else if (Lightbool == false)
+        else if (WhiteLightbool == false)
         {
             Color myWhiteColor = Color.white;
             myWhiteColor.r = 0.5f;
@@ -516,14 +516,14 @@ public class PlayModee : MonoBehaviour
     public void PoliceBlueLights()
     {
 
-        Lightbool = !Lightbool;
-        if (Lightbool == true)
+        BlueLightbool = !BlueLightbool;
+        if (BlueLightbool == true)
         {
             Color myBlueColor = Color.blue;
             myBlueColor.b = 1;
             BlueLight.material.SetColor("_EmissionColor", myBlueColor);
         }
-        else if (Lightbool == false)
+        else if (BlueLightbool == false)
         {
             Color myBlueColor = Color.blue;
             myBlueColor.b = 0.5f;

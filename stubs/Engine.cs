@@ -16,6 +16,7 @@ namespace UnityEngine
             public MonoBehaviour owner;
             public double due;
             public float rate;
+            public string method;
             public Action action;
         }
 
@@ -153,9 +154,14 @@ namespace UnityEngine
                 Schedule(owner, (routine.Current as WaitForSeconds)?.seconds ?? 0, 0, () => Step(owner, routine));
         }
 
-        internal static void Schedule(MonoBehaviour owner, float delay, float rate, Action action)
+        internal static void Schedule(MonoBehaviour owner, float delay, float rate, Action action, string method = null)
         {
-            timers.Add(new Timer { owner = owner, due = time + delay, rate = rate, action = action });
+            timers.Add(new Timer { owner = owner, due = time + delay, rate = rate, method = method, action = action });
+        }
+
+        internal static bool Invoking(MonoBehaviour owner, string method)
+        {
+            return timers.Any(t => t.owner == owner && t.method == method);
         }
 
         internal static object Send(MonoBehaviour behaviour, string method, params object[] arguments)

@@ -103,12 +103,20 @@ namespace UnityEngine
         /// </summary>
         public void Invoke(string methodName, float time)
         {
-            Engine.Schedule(this, time, 0, () => Engine.Send(this, methodName));
+            Engine.Schedule(this, time, 0, () => Engine.Send(this, methodName), methodName);
+        }
+
+        /// <summary>
+        /// Whether an Invoke or InvokeRepeating of that method is still pending.
+        /// </summary>
+        public bool IsInvoking(string methodName)
+        {
+            return Engine.Invoking(this, methodName);
         }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
-            Engine.Schedule(this, time, repeatRate, () => Engine.Send(this, methodName));
+            Engine.Schedule(this, time, repeatRate, () => Engine.Send(this, methodName), methodName);
         }
 
         public static void print(object message)

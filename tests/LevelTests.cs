@@ -152,6 +152,10 @@ public class LevelTests : GameTest
         Assert.Equal(1, PlayerPrefs.GetInt("CompleteMissionsCounter"));
         Assert.Equal(0, Time.timeScale);
         Assert.EndsWith("Advertisement.Banner.Show\nAdvertisement.Show\n", Output.ToString());
+
+        Run("SettingFunc", "AcceptFunc", "wait 1");
+        Assert.Equal(2050, PlayerPrefs.GetInt("PlayerCoins"));
+        Assert.Equal(1, PlayerPrefs.GetInt("TakeDownsCounter"));
     }
 
     [Theory]
@@ -220,6 +224,7 @@ public class LevelTests : GameTest
     public void SettingsInTheLevelFreezeAndApplyLive()
     {
         StartLevel();
+        Assert.Equal(new[] { 1f, 1f }, new[] { Value("SoundSlider"), Get<AudioSource>("Player").volume });
         Run("SettingFunc");
         Assert.True(On("SettingPanel"));
         Assert.Equal(0, Time.timeScale);

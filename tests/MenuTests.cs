@@ -19,6 +19,7 @@ public class MenuTests : GameTest
         Assert.True(On("LevelsLock[2]"));
         Assert.Equal("00 : 00 min", Text("TimePlayedText"));
         Assert.Equal(0, MainMenuee.LevelNo);
+        Assert.Equal(new[] { 1f, 1f }, new[] { Value("SoundSlider"), Get<AudioSource>("Music").volume });
 
         PlayerPrefs.SetInt("CompleteMissionsCounter", 3);
         PlayerPrefs.SetInt("PlayerCoins", 700);
