@@ -12,8 +12,6 @@ public class BlinkingLight : MonoBehaviour {
 	}
 
 	public void BlinkFunc(){
-		bool grr = this.GetComponent <Light>().enabled;
-		grr = !grr;
-		this.GetComponent <Light>().enabled = grr;
+		this.GetComponent <Light>().enabled = !this.GetComponent <Light>().enabled;
 	}
 }

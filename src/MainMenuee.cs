@@ -209,7 +209,7 @@ public class MainMenuee : MonoBehaviour {
     {
         foreach (var item in TimePlayedText)
         {
-            item.text = playtime + "";
+            item.text = playtime;
 
         }
     }

@@ -184,7 +184,6 @@ public class PlayModee : MonoBehaviour
     public void RestartFunc()
     {
         SoundMusicAudioSours[0].PlayOneShot(Sound);
-        int currentlvl = SceneManager.GetActiveScene().buildIndex;
         LoadingPanel.SetActive(true);
         SceneManager.LoadScene(1);
         if (PlayerPrefs.GetInt("RemoveAds") == 0)
@@ -432,7 +431,6 @@ public class PlayModee : MonoBehaviour
 
         int minutes = Mathf.FloorToInt(totalSeconds / 60f);
         int seconds = Mathf.RoundToInt(totalSeconds % 60f);
-        string formatedSeconds = seconds.ToString();
 
         // Rounding can give 60 seconds, carried into the minute: 119.6 s shows 2:00.
         if (seconds == 60)
@@ -456,7 +454,6 @@ public class PlayModee : MonoBehaviour
 
         int minutes = Mathf.FloorToInt(totalSeconds / 60f);
         int seconds = Mathf.RoundToInt(totalSeconds % 60f);
-        string formatedSeconds = seconds.ToString();
 
         if (seconds == 60)
         {

@@ -30,7 +30,6 @@ public class TimeScript : MonoBehaviour
 
         int minutes = Mathf.FloorToInt(totalSeconds / 60f);
         int seconds = Mathf.RoundToInt(totalSeconds % 60f);
-        string formatedSeconds =seconds.ToString();
 
         // Rounding can give 60 seconds, carried into the minute: 59.7 shows 1:00.
         if (seconds == 60)

@@ -307,11 +307,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex;
-    }
-
     public static class SceneManager
     {
         /// <summary>
@@ -321,11 +316,6 @@ namespace UnityEngine.SceneManagement
         {
             Console.WriteLine("LoadScene " + sceneBuildIndex);
             Engine.pendingScene = sceneBuildIndex;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return new Scene { buildIndex = Engine.activeScene };
         }
     }
 }
