@@ -77,7 +77,7 @@ public class PlayModee : MonoBehaviour
             PlayerPlayTimeFunc(PlayerPlayTime);
 
             // A loss is either the player's health bar emptying or the countdown reaching zero.
-            if (PlayerHealthSlider.GetComponent<Slider>().value <= 0 || GetComponent<TimeScript>().totalTime <= 0)
+            if (PlayerHealthSlider.value <= 0 || GetComponent<TimeScript>().totalTime <= 0)
             {
 
                 AudioListener.pause = true;
@@ -99,7 +99,7 @@ public class PlayModee : MonoBehaviour
                  
                 }
              }
-            if (OpponentHealthSlider.GetComponent<Slider>().value <= 0)
+            if (OpponentHealthSlider.value <= 0)
             {
                 if (!MissionCompletePanel.activeSelf && !IsInvoking("MissionCompleteFunc"))
                 {
