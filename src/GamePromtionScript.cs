@@ -13,7 +13,7 @@ public class GamePromtionScript : MonoBehaviour {
 	/// <summary>
 	/// The string argument is passed unchanged to the platform as the address to open.
 	/// </summary>
-	public void GamePromtionsURLFunc(string index){
-		Application.OpenURL (index);
+	public void GamePromtionsURLFunc(string url){
+		Application.OpenURL (url);
 	}
 }

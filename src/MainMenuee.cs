@@ -481,19 +481,19 @@ public class MainMenuee : MonoBehaviour {
         InAppPanel.SetActive(true);
     }
 
-    public void InAppBuyingFunc(string index)
+    public void InAppBuyingFunc(string productId)
     {
         SoundMusicAudioSours[0].PlayOneShot(Sound);
 
-        if (index == "give5000coinson1.49doller")
+        if (productId == "give5000coinson1.49doller")
         {
             Coins += 5000;
         }
-        else if (index == "give10000coinson1.99doller")
+        else if (productId == "give10000coinson1.99doller")
         {
             Coins += 10000;
         }
-        else if (index == "give20000coinson2.99doller")
+        else if (productId == "give20000coinson2.99doller")
         {
             Coins += 20000;
         }

@@ -333,8 +333,8 @@ public class PlayModee : MonoBehaviour
         {
             // Integer Random.Range excludes the upper bound: 5 to 9, so 5, 6 and 7 give a 3 in 5
             // chance of block 0.
-            int rr = Random.Range(5, 10);
-            if (rr <= 7)
+            int roadBlockRoll = Random.Range(5, 10);
+            if (roadBlockRoll <= 7)
             {
                 RoadBlocks[0].SetActive(true);
             }
@@ -395,14 +395,14 @@ public class PlayModee : MonoBehaviour
         UpdateLevelTimer(TotalTimeInitial);
         MissionCompletePanel.SetActive(true);
 
-        int var = PlayerPrefs.GetInt("CompleteMissionsCounter", 1);
+        int completeMissionsCounter = PlayerPrefs.GetInt("CompleteMissionsCounter", 1);
         // Progress advances only when the highest unlocked level is cleared: counter 3 with level
         // 3 becomes 4, while replaying level 1 leaves it at 3.
-        if (MainMenuee.LevelNo == var)
+        if (MainMenuee.LevelNo == completeMissionsCounter)
         {
-            var++;
+            completeMissionsCounter++;
         }
-        PlayerPrefs.SetInt("CompleteMissionsCounter", var);
+        PlayerPrefs.SetInt("CompleteMissionsCounter", completeMissionsCounter);
 
         Coins += CoinsOnWin;
         PlayerPrefs.SetInt("PlayerCoins", Coins);
