@@ -22,7 +22,6 @@ namespace UnityEngine
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
-        internal static int activeScene = -1;
         internal static int? pendingScene;
         static HashSet<KeyCode> keysPressed = new HashSet<KeyCode>();
         static readonly Dictionary<int, Action> scenes = new Dictionary<int, Action>();
@@ -61,9 +60,9 @@ namespace UnityEngine
             if (pendingScene != null)
             {
                 objects.Where(o => !o.kept).ToList().ForEach(Remove);
-                activeScene = pendingScene.Value;
+                int scene = pendingScene.Value;
                 pendingScene = null;
-                scenes[activeScene]();
+                scenes[scene]();
             }
             keysDown = keysPressed;
             keysPressed = new HashSet<KeyCode>();
@@ -135,7 +134,6 @@ namespace UnityEngine
             keysPressed.Clear();
             PlayerPrefs.All.Clear();
             pendingScene = null;
-            activeScene = -1;
             time = 0;
             Time.timeScale = 1;
             AudioListener.pause = false;
